@@ -1,0 +1,176 @@
+using System;
+
+using System.Reactive.Disposables;
+
+using Godot;
+
+using static Chapter1.Utils5;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core.CompilerServices;
+using Microsoft.FSharp.Core;
+using FSharp.Control.Reactive;
+
+namespace Chapter1
+{
+  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
+  public static partial class Sample5
+  {
+
+    internal static Tuple<Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, Unit unitVar0)
+    {
+
+      return new Tuple<Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>>(create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Goodspeed, 0.0f), create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Mason, 2.0f));
+    }
+
+    internal static Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>> props, float initialProgress)
+    {
+      var local = Signals.disposable(disposables);
+
+      var localDeltaSignal = new FSharpEvent<float>();
+
+      var progressObservable = ObservableModule.scanInit<float, float>(initialProgress,
+        FSharpFunc<float, FSharpFunc<float, float>>.FromConverter(x => FSharpFunc<float, float>.FromConverter(y => x + y)),
+        localDeltaSignal.Publish);
+
+      var distanceObservable = ObservableModule.map(FSharpFunc<float, float>.FromConverter(progress =>
+        patrolTrack.DistanceToB(progress)), progressObservable);
+
+      var unit = new FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>(
+        ObservableModule.map(FSharpFunc<float, Utils3.Direction>.FromConverter(distance =>
+             distance > 0.0f ? Utils3.Direction.A2B : Utils3.Direction.B2A),
+            distanceObservable),
+        distanceObservable,
+        ObservableModule.map(FSharpFunc<float, int>.FromConverter(p => props.Lines.Walk.Circled((int)(10.0f * p))),
+                             progressObservable),
+        ObservableModule.map(FSharpFunc<float, Vector2>.FromConverter(distanceToB =>
+                                                                    patrolTrack.PositionOf(distanceToB)),
+                             distanceObservable),
+        progressObservable
+      );
+
+      var body = new Node2D();
+      Godot.Utils.bindDisposables(body, local);
+      center.AddChild(body);
+      Utils2.bindPosition(body, Utils2.bindingOf<Vector2>(local, unit.Position));
+
+      var process = Godot.Utils.GD.Implements._process(FSharpFunc<Godot.Implements.Implement_Process, FSharpFunc<double, Unit>>.FromConverter(_ => FSharpFunc<double, Unit>.FromConverter(delta =>
+      {
+        localDeltaSignal.Trigger((float)delta);
+        return null;
+      })));
+
+      var sprite = new Godot.Sprite2D { Name = "Sprite" };
+      Utils0.setMaterial(sprite, props.Styles.Outlined);
+      sprite.TextureFilter = Godot.CanvasItem.TextureFilterEnum.Nearest;
+      sprite.Scale = Vector2.One * 10.0f;
+      Utils2.bindFrame(sprite, Utils2.bindingOf<int>(local, unit.Frame));
+      Utils2.bindFlipH(sprite, Utils2.bindingOf<bool>(local, ObservableModule.map(FSharpFunc<Utils3.Direction, bool>.FromConverter(p => p.IsB2A), unit.Direction)));
+
+      return new Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>(
+        local, unit, props,
+        Godot.Utils.NodeExt.withChildren<Node2D, Node>(body, FSharpList<Node>.Cons(process, FSharpList<Node>.Cons(sprite, FSharpList<Node>.Empty))));
+    }
+
+
+    [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
+    public class Summary
+    {
+
+      [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[]
+      {
+      1,
+      1,
+      1,
+      1
+      })]
+      public static FSharpList<Node> create(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed)
+      {
+
+        var builder = new ListCollector<Node>();
+
+        var visibilityChangeSignal = new FSharpEvent<bool>();
+
+        var visibilityToggle = new CheckButton
+        {
+          Text = "Показывать сводку",
+          FocusMode = Godot.Control.FocusModeEnum.None
+        };
+        Signals.onToggled(visibilityToggle, Signals.handler<BaseButton, Unit>(disposables, FSharpFunc<BaseButton, FSharpFunc<Unit, Unit>>.FromConverter(btn => FSharpFunc<Unit, Unit>.FromConverter(_ =>
+        {
+          visibilityChangeSignal.Trigger(btn.ButtonPressed);
+          return null;
+        }))));
+
+        builder.Add(visibilityToggle);
+
+
+
+        var hline = new Godot.ColorRect { CustomMinimumSize = Vector2.Down * 4.0f };
+        var hlineColor = Godot.Colors.White;
+        hlineColor.A = 0.2f;
+        hline.Color = hlineColor;
+
+        builder.Add(hline);
+
+        Godot.MarginContainer slot;
+        {
+          var x = new Godot.MarginContainer();
+          new Utils1.Margin(0).Apply(x);
+          slot = x;
+        }
+
+        builder.Add(slot);
+
+
+        var local = new FSharpRef<CompositeDisposable>(Signals.disposable(disposables));
+
+        setupSlot(slot, local.contents);
+
+        disposables.Add(ObservableModule.subscribe<bool>(
+          new SummaryToggle(disposables, patrolTrack, mason, goodspeed, slot, local),
+          visibilityChangeSignal.Publish));
+
+
+        return builder.Close();
+      }
+    }
+
+    [Serializable]
+    internal sealed partial class SummaryToggle : FSharpFunc<bool, Unit>
+    {
+      public CompositeDisposable disposables;
+      public Utils1.PatrolTrack.Main patrolTrack;
+      public Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason;
+      public Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed;
+      public Godot.MarginContainer slot;
+      public FSharpRef<CompositeDisposable> local;
+
+      internal SummaryToggle(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed, Godot.MarginContainer slot, FSharpRef<CompositeDisposable> local)
+      {
+        this.disposables = disposables;
+        this.patrolTrack = patrolTrack;
+        this.mason = mason;
+        this.goodspeed = goodspeed;
+        this.slot = slot;
+        this.local = local;
+      }
+    }
+  }
+  [global::Microsoft.FSharp.Core.AutoOpen]
+  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
+  public static class Utils5
+  {
+
+    [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[]
+    {
+      1,
+      1
+    })]
+    public static void toBinding(Godot.Range _this, Utils2.Binding.Main<double> binding)
+    {
+      binding.Subscribe.Invoke(FSharpFunc<double, Unit>.FromConverter(v => { _this.SetValue(v); return null; }));
+    }
+  }
+}

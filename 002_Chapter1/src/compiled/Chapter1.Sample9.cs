@@ -1,0 +1,194 @@
+#nullable disable
+namespace Chapter1
+{
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
+    public static class Sample9
+    {
+        internal static global::System.Tuple<hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>> createUnits(global::System.Reactive.Disposables.CompositeDisposable disposables, global::Godot.Control center, Utils1.PatrolTrack.Main patrolTrack, global::Microsoft.FSharp.Core.Unit unitVar0)
+        {
+            return new global::System.Tuple<hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>>(createUnit(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Goodspeed, 0f), createUnit(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Mason, 2f));
+        }
+
+        internal static hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> createUnit(global::System.Reactive.Disposables.CompositeDisposable disposables, global::Godot.Control center, Utils1.PatrolTrack.Main patrolTrack, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>> props, float initialProgress)
+        {
+            float startFrame = 0f;
+            global::System.Reactive.Disposables.CompositeDisposable unitDisposables = Signals.pt(disposables);
+            global::Microsoft.FSharp.Control.FSharpEvent<float> deltaSource = new global::Microsoft.FSharp.Control.FSharpEvent<float>();
+            hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>> model;
+            Utils9.Observable.CachePrevious<float> progress = Utils9.jl<float>(unitDisposables, 0.0f, global::FSharp.Control.Reactive.ObservableModule.scanInit<float, float>(initialProgress, Sample9.AddFloats.Instance, (global::System.IObservable<float>) deltaSource.Publish));
+            Utils9.Observable.CachePrevious<float> distanceToB = Utils9.CacheMap<float, float>(unitDisposables, (global::Microsoft.FSharp.Core.FSharpFunc<float, float>) new Sample9.DistanceToBOfProgress(patrolTrack), progress);
+            Utils9.Observable.CachePrevious<Utils3.Direction> direction = Utils9.jl<Utils3.Direction>(unitDisposables, Utils3.Direction.A2B, global::System.Reactive.Linq.Observable.DistinctUntilChanged<Utils3.Direction>(global::FSharp.Control.Reactive.ObservableModule.map<float, Utils3.Direction>(Sample9.DirectionOfDistance.Instance, (global::System.IObservable<float>) distanceToB)));
+            Utils9.Observable.CachePrevious<float> distance = distanceToB;
+            global::System.IObservable<int> frames = global::System.Reactive.Linq.Observable.DistinctUntilChanged<int>(global::FSharp.Control.Reactive.ObservableModule.map<float, int>((global::Microsoft.FSharp.Core.FSharpFunc<float, int>) new Sample9.FrameOfProgress(props), (global::System.IObservable<float>) progress));
+            model = new hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<Godot.Vector2>, Utils9.Observable.CachePrevious<float>>(direction, distance, Utils9.jl<int>(unitDisposables, props.Lines.Walk.Circled((int) startFrame), frames), Utils9.CacheMap<float, Godot.Vector2>(unitDisposables, (global::Microsoft.FSharp.Core.FSharpFunc<float, Godot.Vector2>) new Sample9.PositionOfDistance(patrolTrack), distanceToB), progress);
+            global::System.Reactive.Disposables.CompositeDisposable resultDisposables = unitDisposables;
+            hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>> resultModel = model;
+            hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>> resultProps = props;
+            global::Godot.Node2D root = new global::Godot.Node2D();
+            global::Godot.Utils.pj((global::Godot.Node) root, unitDisposables);
+            global::Godot.Node rootNode = (global::Godot.Node) root;
+            center.AddChild(rootNode, false, global::Godot.Node.InternalMode.Disabled);
+            Utils2.ls((global::Godot.Node2D) root, Utils2.ln<Godot.Vector2>(unitDisposables, model.Position));
+            global::Godot.Node2D view = root;
+            global::Godot.Implements.Implement_Process processor = global::Godot.Utils.GD.Implements._process(new Sample9.ProcessDelta(deltaSource));
+            global::Godot.Sprite2D sprite = new global::Godot.Sprite2D();
+            ((global::Godot.Node) sprite).Name = (global::Godot.StringName) "Sprite";
+            Utils0.mm(sprite, props.Styles.Outlined);
+            ((global::Godot.CanvasItem) sprite).TextureFilter = global::Godot.CanvasItem.TextureFilterEnum.Nearest;
+            ((global::Godot.Node2D) sprite).Scale = global::Godot.Vector2.One * 10f;
+            Utils2.lq(sprite, Utils2.ln<int>(unitDisposables, model.Frame));
+            global::Godot.Sprite2D spriteView = sprite;
+            Utils9.Observable.CachePrevious<Utils3.Direction> directionSource = model.Direction;
+            global::Microsoft.FSharp.Core.FSharpFunc<Utils3.Direction, bool> isReversed = Sample9.IsReversed.Instance;
+            global::System.IObservable<Utils3.Direction> directions = (global::System.IObservable<Utils3.Direction>) directionSource;
+            Utils2.lr(spriteView, Utils2.ln<bool>(unitDisposables, global::FSharp.Control.Reactive.ObservableModule.map<Utils3.Direction, bool>(isReversed, directions)));
+            return new hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>(resultDisposables, resultModel, resultProps, global::Godot.Utils.NodeExt.pm<Godot.Node2D, Godot.Node>(view, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons((Godot.Node) processor, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons((Godot.Node) sprite, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Empty))));
+        }
+
+        internal static global::Microsoft.FSharp.Collections.FSharpList<global::Godot.Node> summarize(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed, global::Microsoft.FSharp.Core.Unit unitVar0)
+        {
+            return Sample5.Summary.create(disposables, patrolTrack, Sample9.toSummaryUnit(disposables, patrolTrack, mason, goodspeed, mason), Sample9.toSummaryUnit(disposables, patrolTrack, mason, goodspeed, goodspeed));
+        }
+
+        internal static hi<global::System.Reactive.Disposables.CompositeDisposable, hh<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> toSummaryUnit(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> unit)
+        {
+            hh<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>> model;
+            global::System.IObservable<float> progress = unit.Model.Progress;
+            global::System.IObservable<float> distance = unit.Model.DistanceToB;
+            model = new hh<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>(unit.Model.Direction, distance, unit.Model.Frame, unit.Model.Position, progress);
+            return new hi<global::System.Reactive.Disposables.CompositeDisposable, hh<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>(unit.Disposables, model, unit.Props, unit.View);
+        }
+
+        [global::System.Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
+        public class Summary
+        {
+            [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] {1, 1, 1, 1})]
+            public static global::Microsoft.FSharp.Collections.FSharpList<global::Godot.Node> create(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, hi<global::System.Reactive.Disposables.CompositeDisposable, hh<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed)
+            {
+                return Sample9.summarize(disposables, patrolTrack, mason, goodspeed, (global::Microsoft.FSharp.Core.Unit) null);
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class AddFloats : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<float, float, float>
+        {
+            public override float Invoke(float x, float y)
+            {
+                return x + y;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal AddFloats()
+            {
+            }
+
+            internal static readonly Sample9.AddFloats Instance = new Sample9.AddFloats();
+        }
+
+        [global::System.Serializable]
+        internal sealed class DistanceToBOfProgress : global::Microsoft.FSharp.Core.FSharpFunc<float, float>
+        {
+            public Utils1.PatrolTrack.Main patrolTrack;
+
+            public override float Invoke(float progress)
+            {
+                return this.patrolTrack.DistanceToB(progress);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal DistanceToBOfProgress(Utils1.PatrolTrack.Main patrolTrack)
+            {
+                this.patrolTrack = patrolTrack;
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class DirectionOfDistance : global::Microsoft.FSharp.Core.FSharpFunc<float, Utils3.Direction>
+        {
+            public override Utils3.Direction Invoke(float distance)
+            {
+                if ((double) distance > 0.0)
+                    return Utils3.Direction.A2B;
+                return Utils3.Direction.B2A;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal DirectionOfDistance()
+            {
+            }
+
+            internal static readonly Sample9.DirectionOfDistance Instance = new Sample9.DirectionOfDistance();
+        }
+
+        [global::System.Serializable]
+        internal sealed class FrameOfProgress : global::Microsoft.FSharp.Core.FSharpFunc<float, int>
+        {
+            public hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>> props;
+
+            public override int Invoke(float p)
+            {
+                Utils0.SpritesheetLine walk = this.props.Lines.Walk;
+                float scaled = 10f * p;
+                return walk.Circled((int) scaled);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal FrameOfProgress(hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>> props)
+            {
+                this.props = props;
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class PositionOfDistance : global::Microsoft.FSharp.Core.FSharpFunc<float, Godot.Vector2>
+        {
+            public Utils1.PatrolTrack.Main patrolTrack;
+
+            public override Godot.Vector2 Invoke(float distanceToB)
+            {
+                return this.patrolTrack.PositionOf(distanceToB);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal PositionOfDistance(Utils1.PatrolTrack.Main patrolTrack)
+            {
+                this.patrolTrack = patrolTrack;
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class ProcessDelta : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Godot.Implements.Implement_Process, double, global::Microsoft.FSharp.Core.Unit>
+        {
+            public global::Microsoft.FSharp.Control.FSharpEvent<float> deltaSource;
+
+            public override global::Microsoft.FSharp.Core.Unit Invoke(global::Godot.Implements.Implement_Process _arg1, double delta)
+            {
+                this.deltaSource.Trigger((float) delta);
+                return (global::Microsoft.FSharp.Core.Unit) null;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal ProcessDelta(global::Microsoft.FSharp.Control.FSharpEvent<float> deltaSource)
+            {
+                this.deltaSource = deltaSource;
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class IsReversed : global::Microsoft.FSharp.Core.FSharpFunc<Utils3.Direction, bool>
+        {
+            public override bool Invoke(Utils3.Direction p)
+            {
+                return p.Tag == 1;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCode]
+            internal IsReversed()
+            {
+            }
+
+            internal static readonly Sample9.IsReversed Instance = new Sample9.IsReversed();
+        }
+    }
+}

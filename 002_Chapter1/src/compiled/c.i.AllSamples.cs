@@ -1,0 +1,42 @@
+#nullable disable
+namespace Startup
+{
+    internal static class AllSamples
+    {
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        internal static readonly global::Microsoft.FSharp.Collections.FSharpList<ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>> all;
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        internal static int initCounter;
+
+        static AllSamples()
+        {
+            Chapter1.AllSamples.ak numbering = global::Chapter1.AllSamples.ak.ir;
+            global::Microsoft.FSharp.Core.CompilerServices.ListCollector<ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>> collector = new global::Microsoft.FSharp.Core.CompilerServices.ListCollector<ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>>();
+            global::Godot.ImageTexture greenIcon;
+            global::Godot.Color color;
+            global::Godot.Color greenBase = Godot.Colors.White;
+            color = greenBase.Lerp(Godot.Colors.DarkGreen, 0.8f);
+            global::Godot.Image image = Godot.Image.CreateEmpty(24, 24, false, global::Godot.Image.Format.Rgbaf);
+            image.Fill(color);
+            greenIcon = Godot.ImageTexture.CreateFromImage(image);
+            global::Godot.ImageTexture redIcon;
+            global::Godot.Color redBase = Godot.Colors.White;
+            color = redBase.Lerp(Godot.Colors.DarkRed, 0.8f);
+            image = Godot.Image.CreateEmpty(24, 24, false, global::Godot.Image.Format.Rgbaf);
+            image.Fill(color);
+            redIcon = Godot.ImageTexture.CreateFromImage(image);
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Спрайтшиты", global::Chapter1.AllSamples.o.ig));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Управляем через subscribe", global::Chapter1.AllSamples.r.ih));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Управляем через 'Bind", global::Chapter1.AllSamples.t.ii));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Проецируем вовне", global::Chapter1.AllSamples.v.ij));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(redIcon, "Проецируем по требованию", global::Chapter1.AllSamples.z.ik));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(redIcon, "Изучаем проекцию детально", global::Chapter1.AllSamples.ab.il));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Кешируем прогресс", global::Chapter1.AllSamples.ad.im));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Кешируем всю модель", global::Chapter1.AllSamples.af.io));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(redIcon, "Оптимизируем наивно", global::Chapter1.AllSamples.ah.ip));
+            collector.Add(new global::ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>(greenIcon, "Оптимизируем правильно", global::Chapter1.AllSamples.aj.iq));
+            all = global::Microsoft.FSharp.Collections.ListModule.MapIndexed<ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>, ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>>((global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>, ho<global::Godot.ImageTexture, string, global::Microsoft.FSharp.Core.FSharpFunc<global::Godot.Node, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Reactive.Disposables.CompositeDisposable, global::Microsoft.FSharp.Core.Unit>>>>>) numbering, collector.Close());
+        }
+    }
+}
