@@ -1,6 +1,6 @@
 using System;
 using System.Reactive.Disposables;
-using FSharp.Control.Reactive;
+using ObservableModule = FSharp.Control.Reactive.ObservableModule;
 using Godot;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
@@ -11,8 +11,8 @@ namespace Chapter1;
 public static class Sample3
 {
     internal static Tuple<
-        hi<CompositeDisposable, hh<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>,
-        hi<CompositeDisposable, hh<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>
+        PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>,
+        PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>
     > CreatePatrolUnits(
         CompositeDisposable disposables,
         Control center,
@@ -36,20 +36,20 @@ public static class Sample3
             )
         );
 
-    internal static hi<
+    internal static PatrolFolk<
         CompositeDisposable,
-        hh<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>,
-        hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>,
+        PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>,
+        Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>,
         Node2D
     > CreatePatrolUnit(
         CompositeDisposable disposables,
         Control center,
         Utils1.PatrolTrack.Main patrolTrack,
-        hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>> props,
+        Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>> props,
         float initialProgress
     )
     {
-        var subscription = Signals.pt(disposables);
+        var subscription = Signals.CreateChildDisposable(disposables);
         var deltaSource = new FSharpEvent<float>();
         IObservable<float> progress = ObservableModule.scanInit(
             initialProgress,
@@ -60,7 +60,7 @@ public static class Sample3
             FSharpFunc<float, float>.FromConverter(k => patrolTrack.DistanceToB(k)),
             progress
         );
-        var positionNPhase = new hh<
+        var positionNPhase = new PatrolSignals<
             IObservable<Utils3.Direction>,
             IObservable<float>,
             IObservable<int>,
@@ -84,9 +84,9 @@ public static class Sample3
         );
 
         var unit = new Node2D();
-        Godot.Utils.pj(unit, subscription);
+        Godot.Utils.DisposeWith(unit, subscription);
         center.AddChild(unit, false);
-        Utils2.ls(unit, Utils2.ln(subscription, positionNPhase.Position));
+        Utils2.BindPosition(unit, Utils2.BindTo(subscription, positionNPhase.Position));
 
         var processor = Godot.Utils.GD.Implements._process(
             FuncConvert.FromFunc<Godot.Implements.Implement_Process, double, Unit>((_, delta) =>
@@ -98,28 +98,28 @@ public static class Sample3
 
         var sprite = new Sprite2D();
         sprite.Name = "Sprite";
-        Utils0.mm(sprite, props.Styles.Outlined);
+        Utils0.ApplySpritesheet(sprite, props.Styles.Outlined);
         sprite.TextureFilter = CanvasItem.TextureFilterEnum.Nearest;
         sprite.Scale = Vector2.One * 10f;
-        Utils2.lq(sprite, Utils2.ln(subscription, positionNPhase.Frame));
-        Utils2.lr(
+        Utils2.BindFrame(sprite, Utils2.BindTo(subscription, positionNPhase.Frame));
+        Utils2.BindFlipH(
             sprite,
-            Utils2.ln(
+            Utils2.BindTo(
                 subscription,
                 ObservableModule.map(FSharpFunc<Utils3.Direction, bool>.FromConverter(p => p.IsB2A), positionNPhase.Direction)
             )
         );
 
-        return new hi<
+        return new PatrolFolk<
             CompositeDisposable,
-            hh<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>,
-            hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>,
+            PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>,
+            Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>,
             Node2D
         >(
             subscription,
             positionNPhase,
             props,
-            Godot.Utils.NodeExt.pm<Node2D, Node>(
+            Godot.Utils.NodeExt.WithChildren<Node2D, Node>(
                 unit,
                 FSharpList<Node>.Cons(processor, FSharpList<Node>.Cons(sprite, FSharpList<Node>.Empty))
             )
@@ -130,7 +130,7 @@ public static class Sample3
         direction.IsB2A ? Utils1.SceneColors.a : Utils1.SceneColors.b;
 
     internal static string DirectionCaption(
-        hi<CompositeDisposable, hh<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, hk<hl<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, hq<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> unit,
+        PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> unit,
         Utils3.Direction direction
     )
     {

@@ -9,7 +9,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core.CompilerServices;
 using Microsoft.FSharp.Core;
-using FSharp.Control.Reactive;
+using ObservableModule = FSharp.Control.Reactive.ObservableModule;
 
 namespace Chapter1
 {
@@ -17,15 +17,15 @@ namespace Chapter1
   public static partial class Sample5
   {
 
-    internal static Tuple<Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, Unit unitVar0)
+    internal static Tuple<PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, Unit unitVar0)
     {
 
-      return new Tuple<Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>>(create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Goodspeed, 0.0f), create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Mason, 2.0f));
+      return new Tuple<PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>>(create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Goodspeed, 0.0f), create(disposables, center, patrolTrack, Utils0.MiniFolks.Rock.Mason, 2.0f));
     }
 
-    internal static Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>> props, float initialProgress)
+    internal static PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> create(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>> props, float initialProgress)
     {
-      var local = Signals.disposable(disposables);
+      var local = Signals.CreateChildDisposable(disposables);
 
       var localDeltaSignal = new FSharpEvent<float>();
 
@@ -36,7 +36,7 @@ namespace Chapter1
       var distanceObservable = ObservableModule.map(FSharpFunc<float, float>.FromConverter(progress =>
         patrolTrack.DistanceToB(progress)), progressObservable);
 
-      var unit = new FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>(
+      var unit = new PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>(
         ObservableModule.map(FSharpFunc<float, Utils3.Direction>.FromConverter(distance =>
              distance > 0.0f ? Utils3.Direction.A2B : Utils3.Direction.B2A),
             distanceObservable),
@@ -50,9 +50,9 @@ namespace Chapter1
       );
 
       var body = new Node2D();
-      Godot.Utils.bindDisposables(body, local);
+      Godot.Utils.DisposeWith(body, local);
       center.AddChild(body);
-      Utils2.bindPosition(body, Utils2.bindingOf<Vector2>(local, unit.Position));
+      Utils2.BindPosition(body, Utils2.BindTo<Vector2>(local, unit.Position));
 
       var process = Godot.Utils.GD.Implements._process(FSharpFunc<Godot.Implements.Implement_Process, FSharpFunc<double, Unit>>.FromConverter(_ => FSharpFunc<double, Unit>.FromConverter(delta =>
       {
@@ -61,15 +61,15 @@ namespace Chapter1
       })));
 
       var sprite = new Godot.Sprite2D { Name = "Sprite" };
-      Utils0.setMaterial(sprite, props.Styles.Outlined);
+      Utils0.ApplySpritesheet(sprite, props.Styles.Outlined);
       sprite.TextureFilter = Godot.CanvasItem.TextureFilterEnum.Nearest;
       sprite.Scale = Vector2.One * 10.0f;
-      Utils2.bindFrame(sprite, Utils2.bindingOf<int>(local, unit.Frame));
-      Utils2.bindFlipH(sprite, Utils2.bindingOf<bool>(local, ObservableModule.map(FSharpFunc<Utils3.Direction, bool>.FromConverter(p => p.IsB2A), unit.Direction)));
+      Utils2.BindFrame(sprite, Utils2.BindTo<int>(local, unit.Frame));
+      Utils2.BindFlipH(sprite, Utils2.BindTo<bool>(local, ObservableModule.map(FSharpFunc<Utils3.Direction, bool>.FromConverter(p => p.IsB2A), unit.Direction)));
 
-      return new Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>(
+      return new PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D>(
         local, unit, props,
-        Godot.Utils.NodeExt.withChildren<Node2D, Node>(body, FSharpList<Node>.Cons(process, FSharpList<Node>.Cons(sprite, FSharpList<Node>.Empty))));
+        Godot.Utils.NodeExt.WithChildren<Node2D, Node>(body, FSharpList<Node>.Cons(process, FSharpList<Node>.Cons(sprite, FSharpList<Node>.Empty))));
     }
 
 
@@ -85,7 +85,7 @@ namespace Chapter1
       1,
       1
       })]
-      public static FSharpList<Node> create(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed)
+      public static FSharpList<Node> create(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed)
       {
 
         var builder = new ListCollector<Node>();
@@ -97,7 +97,7 @@ namespace Chapter1
           Text = "Показывать сводку",
           FocusMode = Godot.Control.FocusModeEnum.None
         };
-        Signals.onToggled(visibilityToggle, Signals.handler<BaseButton, Unit>(disposables, FSharpFunc<BaseButton, FSharpFunc<Unit, Unit>>.FromConverter(btn => FSharpFunc<Unit, Unit>.FromConverter(_ =>
+        Signals.OnToggled(visibilityToggle, Signals.HandleSignal<BaseButton, Unit>(disposables, FSharpFunc<BaseButton, FSharpFunc<Unit, Unit>>.FromConverter(btn => FSharpFunc<Unit, Unit>.FromConverter(_ =>
         {
           visibilityChangeSignal.Trigger(btn.ButtonPressed);
           return null;
@@ -124,7 +124,7 @@ namespace Chapter1
         builder.Add(slot);
 
 
-        var local = new FSharpRef<CompositeDisposable>(Signals.disposable(disposables));
+        var local = new FSharpRef<CompositeDisposable>(Signals.CreateChildDisposable(disposables));
 
         setupSlot(slot, local.contents);
 
@@ -142,12 +142,12 @@ namespace Chapter1
     {
       public CompositeDisposable disposables;
       public Utils1.PatrolTrack.Main patrolTrack;
-      public Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason;
-      public Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed;
+      public PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason;
+      public PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed;
       public Godot.MarginContainer slot;
       public FSharpRef<CompositeDisposable> local;
 
-      internal SummaryToggle(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, Folk<CompositeDisposable, FolkSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, FolkProps<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed, Godot.MarginContainer slot, FSharpRef<CompositeDisposable> local)
+      internal SummaryToggle(CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> mason, PatrolFolk<CompositeDisposable, PatrolSignals<IObservable<Utils3.Direction>, IObservable<float>, IObservable<int>, IObservable<Vector2>, IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Node2D> goodspeed, Godot.MarginContainer slot, FSharpRef<CompositeDisposable> local)
       {
         this.disposables = disposables;
         this.patrolTrack = patrolTrack;
@@ -155,6 +155,22 @@ namespace Chapter1
         this.goodspeed = goodspeed;
         this.slot = slot;
         this.local = local;
+      }
+
+      public override Unit Invoke(bool isVisible)
+      {
+        Sample4.OnVisibilityChanged(disposables, mason, goodspeed, slot, local, isVisible);
+        if (!isVisible)
+          return null;
+        var panels = slot.GetChild<Godot.VBoxContainer>(-1);
+        foreach (var unit in new[] { mason, goodspeed })
+        {
+          var bar = new Godot.ProgressBar { MaxValue = patrolTrack.Distance };
+          toBinding(bar, Utils2.BindTo<double>(local.contents, ObservableModule.map(
+            FSharpFunc<float, double>.FromConverter(distance => Math.Abs(distance)), unit.Events.Distance)));
+          panels.AddChild(bar);
+        }
+        return null;
       }
     }
   }
@@ -170,7 +186,14 @@ namespace Chapter1
     })]
     public static void toBinding(Godot.Range _this, Utils2.Binding.Main<double> binding)
     {
-      binding.Subscribe.Invoke(FSharpFunc<double, Unit>.FromConverter(v => { _this.SetValue(v); return null; }));
+      binding.ConsumeSetter.Invoke(FSharpFunc<double, Unit>.FromConverter(v => { _this.SetValue(v); return null; }));
+    }
+
+    /// The slot stays hidden, and so empty on screen, until the disposables go.
+    public static void setupSlot(Godot.Control slot, CompositeDisposable disposables)
+    {
+      slot.Visible = false;
+      disposables.Add(AutoUtils.IDisposable.create(FuncConvert.FromAction(() => { slot.Visible = true; })));
     }
   }
 }

@@ -137,7 +137,7 @@ public static class Sample6
       float initialProgress)
   {
     var patrolSubs =
-      Signals.compositeDisposable(disposables);
+      Signals.CreateChildDisposable(disposables);
 
     var deltaSource =
       new FSharpEvent<float>();
@@ -191,11 +191,11 @@ public static class Sample6
 
       var capsule =
         new Node2D();
-      Godot.Utils.Tree(capsule, patrolSubs);
+      Godot.Utils.DisposeWith(capsule, patrolSubs);
       center.AddChild(capsule);
-      Utils2.WithPosition(
+      Utils2.BindPosition(
         capsule,
-        Utils2.state(patrolSubs, eventSignals.Position));
+        Utils2.BindTo(patrolSubs, eventSignals.Position));
 
       var processor =
         Godot.Utils.GD.Implements._process(
@@ -205,7 +205,7 @@ public static class Sample6
       var sprite =
         new Sprite2D();
       sprite.Name = "Sprite";
-      Utils0.WithSpritesheet(
+      Utils0.ApplySpritesheet(
         sprite,
         props
           .Styles
@@ -213,14 +213,14 @@ public static class Sample6
       sprite.TextureFilter =
         CanvasItem.TextureFilterEnum.Nearest;
       sprite.Scale = Vector2.One * 10f;
-      Utils2.WithIntState(
+      Utils2.BindFrame(
         sprite,
-        Utils2.state(
+        Utils2.BindTo(
           patrolSubs,
           eventSignals.Frame));
-      Utils2.WithState(
+      Utils2.BindFlipH(
         sprite,
-        Utils2.state(
+        Utils2.BindTo(
           patrolSubs,
           eventSignals
             .Direction

@@ -5,9 +5,12 @@ using Godot;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using Utils0;
-using Utils0.MiniFolks;
-using Utils3;
+using static Chapter1.Utils0;
+using static Chapter1.Utils0.MiniFolks;
+using static Chapter1.Utils3;
+using MiniFolk = Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>;
+using MiniFolkProps_2Anim = Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>;
+using MiniFolkGetter = Chapter1.PatrolFolk<System.Reactive.Disposables.CompositeDisposable, Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>, Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>, Godot.Node2D>;
 
 namespace Chapter1
 {
@@ -31,34 +34,34 @@ namespace Chapter1
             MiniFolkProps_2Anim props,
             float initialProgress)
         {
-            disposables = Signals.newDisposables(disposables);
+            disposables = Signals.CreateChildDisposable(disposables);
             var deltaSource = new FSharpEvent<float>();
 
-            var progress = Utils6.track(
+            var progress = Utils6.subject(
                 disposables,
                 ((IObservable<float>)deltaSource.Publish).Scan(initialProgress, (x, y) => x + y));
 
-            var distanceToB = Utils6.track(
+            var distanceToB = Utils6.subject(
                 disposables,
                 progress.Select(p => patrolTrack.DistanceToB(p)));
 
             var main = new MiniFolk(
-                Utils6.track(
+                Utils6.subject(
                     disposables,
                     distanceToB.Select(distance => distance > 0f ? Direction.A2B : Direction.B2A)),
                 distanceToB,
-                Utils6.track(
+                Utils6.subject(
                     disposables,
                     progress.Select(p => props.Lines.Walk.Circled((int)(10f * p)))),
-                Utils6.track(
+                Utils6.subject(
                     disposables,
                     distanceToB.Select(distance => patrolTrack.PositionOf(distance))),
                 progress);
 
             var canvasLayer = new Node2D();
-            Godot.Utils.disposeWith(canvasLayer, disposables);
+            Godot.Utils.DisposeWith(canvasLayer, disposables);
             center.AddChild(canvasLayer, false, Node.InternalMode.Disabled);
-            Utils2.positionSource(canvasLayer, Utils2.track(disposables, main.Position));
+            Utils2.BindPosition(canvasLayer, Utils2.BindTo(disposables, main.Position));
 
             var process = Godot.Utils.GD.Implements._process(
                 FuncConvert.FromFunc<Godot.Implements.Implement_Process, double, Unit>((_, delta) =>
@@ -69,19 +72,19 @@ namespace Chapter1
 
             var sprite = new Sprite2D();
             sprite.Name = "Sprite";
-            Utils0.applySpritesheet(sprite, props.Styles.Outlined);
+            Utils0.ApplySpritesheet(sprite, props.Styles.Outlined);
             sprite.TextureFilter = CanvasItem.TextureFilterEnum.Nearest;
             sprite.Scale = Vector2.One * 10f;
-            Utils2.frameSource(sprite, Utils2.track(disposables, main.Frame));
-            Utils2.flipHSource(
+            Utils2.BindFrame(sprite, Utils2.BindTo(disposables, main.Frame));
+            Utils2.BindFlipH(
                 sprite,
-                Utils2.track(disposables, main.Direction.Select(direction => direction.IsA2B)));
+                Utils2.BindTo(disposables, main.Direction.Select(direction => direction.IsB2A)));
 
             return new MiniFolkGetter(
                 disposables,
                 main,
                 props,
-                Godot.Utils.NodeExt.add(canvasLayer, ListModule.OfArray(new Node[] { process, sprite })));
+                Godot.Utils.NodeExt.WithChildren(canvasLayer, ListModule.OfArray(new Node[] { process, sprite })));
         }
     }
 }

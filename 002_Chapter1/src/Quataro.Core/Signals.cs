@@ -84,6 +84,13 @@ public static class Signals
         value.ConsumeSub.Invoke(AutoUtils.IDisposable.create(FuncConvert.FromAction(() => { button.Pressed -= handler; })));
     }
 
+    public static void OnToggled(BaseButton button, SignalHandler.Main<BaseButton, Unit> value)
+    {
+        BaseButton.ToggledEventHandler handler = _ => FSharpFunc<BaseButton, Unit>.InvokeFast(value.Trigger, button, null);
+        button.Toggled += handler;
+        value.ConsumeSub.Invoke(AutoUtils.IDisposable.create(FuncConvert.FromAction(() => { button.Toggled -= handler; })));
+    }
+
     public static void OnButtonDown(BaseButton button, SignalHandler.Main<BaseButton, Unit> value)
     {
         Action handler = () => FSharpFunc<BaseButton, Unit>.InvokeFast(value.Trigger, button, null);

@@ -14,7 +14,7 @@ public static class Utils3
         StyleBoxFlat @this,
         Utils2.Binding.Main<Color> binding
     )
-        => binding.lu.Invoke(FSharpFunc<Color, Unit>.FromConverter(color =>
+        => binding.ConsumeSetter.Invoke(FSharpFunc<Color, Unit>.FromConverter(color =>
         {
             @this.SetBgColor(color);
             return null;
@@ -139,7 +139,7 @@ public static class Utils3
             where TChild : Node
         {
             var content = new Utils1.Margin(10).Wrap(
-                Godot.Utils.NodeExt.pm<VBoxContainer, TChild>(new VBoxContainer(), children)
+                Godot.Utils.NodeExt.WithChildren<VBoxContainer, TChild>(new VBoxContainer(), children)
             );
 
             var panel = new PanelContainer();

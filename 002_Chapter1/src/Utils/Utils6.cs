@@ -1,4 +1,4 @@
-using FSharp.Control.Reactive;
+using ObservableModule = FSharp.Control.Reactive.ObservableModule;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
@@ -79,4 +79,75 @@ public class PatrolFolk<
 
   public TProps Props { get; } = props;
   public TNode Node { get; } = node;
+}
+
+public class Folk<
+    TLines, TName, TNickname, TStyles>
+  (TLines lines,
+   TName name,
+   TNickname nickname,
+   TStyles styles)
+{
+  public TLines Lines { get; } = lines;
+  public TName Name { get; } = name;
+  public TNickname Nickname { get; } = nickname;
+  public TStyles Styles { get; } = styles;
+}
+
+public class FolkLines<TAttack, TIdle, TWalk>
+  (TAttack attack, TIdle idle, TWalk walk)
+{
+  public TAttack Attack { get; } = attack;
+  public TIdle Idle { get; } = idle;
+  public TWalk Walk { get; } = walk;
+}
+
+public class FolkStyles<TNormal, TOutlined>
+  (TNormal normal, TOutlined outlined)
+{
+  public TNormal Normal { get; } = normal;
+  public TOutlined Outlined { get; } = outlined;
+}
+
+public class hm<TName, TNickname, TStyles>
+  (TName name, TNickname nickname, TStyles styles)
+{
+  public TName Name { get; } = name;
+  public TNickname Nickname { get; } = nickname;
+  public TStyles Styles { get; } = styles;
+}
+
+public class hn<TGoodspeed, TMason>
+  (TGoodspeed goodspeed, TMason mason)
+{
+  public TGoodspeed Goodspeed { get; } = goodspeed;
+  public TMason Mason { get; } = mason;
+}
+
+public class hj<TRock>(TRock rock)
+{
+  public TRock Rock { get; } = rock;
+}
+
+public class Sample<TIcon, TName, TSpawn>
+  (TIcon icon, TName name, TSpawn spawn)
+{
+  public TIcon Icon { get; } = icon;
+  public TName Name { get; } = name;
+  public TSpawn Spawn { get; } = spawn;
+}
+
+public class SampleControl<TId, TName, TRestart, TRoot>
+  (TId id, TName name, TRestart restart, TRoot root)
+{
+  public TId Id { get; } = id;
+  public TName Name { get; } = name;
+  public TRestart Restart { get; } = restart;
+  public TRoot Root { get; } = root;
+}
+
+public class Hotkey<TKey, TValue>(TKey key, TValue value)
+{
+  public TKey Key { get; } = key;
+  public TValue Value { get; } = value;
 }

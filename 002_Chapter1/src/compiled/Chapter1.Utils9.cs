@@ -13,6 +13,13 @@ namespace Chapter1
             return cached;
         }
 
+        public static Utils9.Observable.CachePrevious<T> jl<T>(global::System.Reactive.Disposables.CompositeDisposable disposables, T initial, global::System.IObservable<T> source)
+        {
+            Utils9.Observable.CachePrevious<T> cached = new Utils9.Observable.CachePrevious<T>(initial, source);
+            disposables.Add((global::System.IDisposable) cached);
+            return cached;
+        }
+
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
         public static partial class Observable
         {
@@ -22,6 +29,12 @@ namespace Chapter1
             {
                 internal global::System.Reactive.Subjects.BehaviorSubject<T> output;
                 internal global::System.IDisposable sub;
+
+                public CachePrevious(T initial, global::System.IObservable<T> source)
+                {
+                    this.output = new global::System.Reactive.Subjects.BehaviorSubject<T>(initial);
+                    this.sub = global::FSharp.Control.Reactive.ObservableModule.subscribe<T>(new Utils9.Observable.PushNext<T>(this.output), source);
+                }
 
                 public T Previous => this.output.Value;
 

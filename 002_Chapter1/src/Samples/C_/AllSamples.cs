@@ -2,7 +2,7 @@ using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using FSharp.Control.Reactive;
+using ObservableModule = FSharp.Control.Reactive.ObservableModule;
 using Godot;
 using Godot.Implements;
 using Microsoft.FSharp.Collections;
@@ -17,7 +17,7 @@ namespace Chapter1
     {
         public static FSharpList<SampleItem> samples
         {
-            get { return allSamples; }
+            get { return global::Startup.AllSamples.all; }
         }
 
         public static void initWhenReady(Node main)
@@ -26,60 +26,74 @@ namespace Chapter1
                 main.AddChild(new Ready(main, new CompositeDisposable()), false, Node.InternalMode.Disabled)));
         }
 
-        private static void Additional(Node node, CompositeDisposable disposables, Func<Node, CompositeDisposable, Node> callback)
+        internal sealed class Ready : Node
         {
-            Utils.GD.whenReady(node, FuncConvert.FromAction(() =>
-                node.AddChild(callback(node, disposables), false, Node.InternalMode.Disabled)));
+            internal Node main;
+            internal CompositeDisposable disposables;
+            internal ItemList itemList = new ItemList();
+            internal Subject<int> selected = new Subject<int>();
+            internal Hotkey<Key, BehaviorSubject<bool>> hideHud = new Hotkey<Key, BehaviorSubject<bool>>(Key.H, new BehaviorSubject<bool>(false));
+            internal FSharpList<Tuple<SampleEntry, Key>> hotkeys;
+
+            internal Ready(Node main, CompositeDisposable disposables)
+            {
+                this.main = main;
+                this.disposables = disposables;
+            }
+
+            public override void _Ready()
+            {
+                disposables.Add(selected);
+                disposables.Add(hideHud.Value);
+                var sampleSlot = new Control();
+                Utils.SetExpand(sampleSlot, Vector2.One);
+                itemList.CustomMinimumSize = Vector2.Right * 300f;
+                FSharpList<SampleEntry> entries = ListModule.Map(FuncConvert.FromFunc<SampleItem, SampleEntry>(item =>
+                    CreateEntry(disposables, itemList, hideHud, sampleSlot, selected, item)), samples);
+                hotkeys = ListModule.MapIndexed(FuncConvert.FromFunc<int, SampleEntry, Tuple<SampleEntry, Key>>(WithHotkey), entries);
+                Signals.OnItemSelected(itemList, Signals.HandleSignal<ItemList, long>(disposables,
+                    FuncConvert.FromAction<ItemList, long>((_, index) => Select(selected, index))));
+                var browser = Utils.NodeExt.WithChildren<HBoxContainer, Control>(new HBoxContainer(),
+                    ListModule.OfArray(new Control[] { itemList, sampleSlot }));
+                Utils.DisposeWith(browser, disposables);
+                main.AddChild(browser, false, Node.InternalMode.Disabled);
+                itemList.Select(0, true);
+                Select(selected, 0);
+            }
+
+            public override void _UnhandledKeyInput(InputEvent ev)
+            {
+                var key = (InputEventKey)ev;
+                if (!key.Pressed || key.Echo)
+                {
+                    return;
+                }
+                if (key.Keycode == hideHud.Key)
+                {
+                    hideHud.Value.OnNext(Not(hideHud.Value.Value));
+                }
+                FSharpOption<Tuple<SampleEntry, Key>> hotkey = ListModule.TryFind(
+                    FuncConvert.FromFunc<Tuple<SampleEntry, Key>, bool>(pair => MatchesKey(key, pair)), hotkeys);
+                if (hotkey != null)
+                {
+                    itemList.Select(hotkey.Value.Item1.Id, true);
+                    Select(selected, hotkey.Value.Item1.Id);
+                }
+            }
+
+            public override void _ExitTree()
+            {
+                Utils.DisposeSafely(disposables);
+            }
         }
 
-        private static void a_FileContent(Node node, CompositeDisposable disposables)
+        internal static void OnRestartKeyInput(Implement_UnhandledKeyInput self, InputEvent ev, Subject<Unit> restart)
         {
-            Additional(node, disposables, (n, d) => A_FileContent(n, d));
-        }
-
-        private static void a_FileExists(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_FileExists(n, d));
-        }
-
-        private static void a_ResourceLoadFromUID(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceLoadFromUID(n, d));
-        }
-
-        private static void a_ResourceLoadFromFilePath(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceLoadFromFilePath(n, d));
-        }
-
-        private static void a_ResourceSave(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceSave(n, d));
-        }
-
-        private static void a_ResourceSaveToFilePath(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceSaveToFilePath(n, d));
-        }
-
-        private static void a_ResourceLoadedFromFilePath(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceLoadedFromFilePath(n, d));
-        }
-
-        private static void a_ResourceSetPath(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceSetPath(n, d));
-        }
-
-        private static void a_ResourceGetPathGetRID(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceGetPathGetRID(n, d));
-        }
-
-        private static void a_ResourceCustom(Node node, CompositeDisposable disposables)
-        {
-            Additional(node, disposables, (n, d) => A_ResourceCustom(n, d));
+            var key = (InputEventKey)ev;
+            if (key.Keycode == Key.F5 && key.Pressed && !key.Echo)
+            {
+                restart.OnNext(null);
+            }
         }
 
         internal static SampleItem Numbered(int index, SampleItem item)
@@ -105,7 +119,7 @@ namespace Chapter1
             disposables.Add(restart);
 
             var sampleRoot = new Node();
-            Utils.FreeOnDispose(sampleRoot, disposables);
+            Utils.DisposeWith(sampleRoot, disposables);
 
             var vbox = new VBoxContainer();
             vbox.CustomMinimumSize = Vector2.Right * 300f;
@@ -117,7 +131,7 @@ namespace Chapter1
             var restartButton = new Button();
             restartButton.Text = "Перезапустить (F5)";
             restartButton.FocusMode = Control.FocusModeEnum.None;
-            Signals.OnPressed(restartButton, Signals.Handler<BaseButton, Unit>(disposables,
+            Signals.OnPressed(restartButton, Signals.HandleSignal<BaseButton, Unit>(disposables,
                 FuncConvert.FromAction<BaseButton, Unit>((_, __) => restart.OnNext(null))));
 
             var keyInput = Utils.GD.Implements._unhandledKeyInput(
@@ -130,7 +144,7 @@ namespace Chapter1
             var panel = new PanelContainer();
             Utils.SetExpand(panel, Vector2.Right);
             BehaviorSubject<bool> hidden = hideHud.Value;
-            Utils2.BindVisible(panel, Utils2.Track<bool>(disposables,
+            Utils2.BindVisible(panel, Utils2.BindTo<bool>(disposables,
                 ObservableModule.map(FuncConvert.FromFunc<bool, bool>(Not), hidden)));
             var centered = Utils.ControlExts.GrowToCenter(panel);
             centered.AddChild(margin, false, Node.InternalMode.Disabled);
@@ -142,7 +156,7 @@ namespace Chapter1
 
             IObservable<bool> isSelected = ObservableModule.skipWhile(
                 FuncConvert.FromFunc<bool, bool>(Not),
-                ObservableModule.map(FuncConvert.FromFunc<int, bool>(p => p == id), Utils6.AsObservable(selected))
+                ObservableModule.map(FuncConvert.FromFunc<int, bool>(p => p == id), Utils6.asObservable(selected))
                     .DistinctUntilChanged());
             disposables.Add(ObservableModule.subscribe(FuncConvert.FromAction<bool>(on =>
             {
@@ -156,20 +170,20 @@ namespace Chapter1
                 }
             }), isSelected));
 
-            CompositeDisposable local = Signals.NestedDisposables(disposables);
+            CompositeDisposable local = Signals.CreateChildDisposable(disposables);
             Node current = new Node();
             root.AddChild(current, false, Node.InternalMode.Disabled);
             FSharpFunc<Node, CompositeDisposable>.InvokeFast(item.Spawn, current, local);
 
             disposables.Add(ObservableModule.subscribe(FuncConvert.FromAction<Unit>(_ =>
             {
-                Utils.Dispose(local);
-                local = Signals.NestedDisposables(disposables);
+                Utils.DisposeSafely(local);
+                local = Signals.CreateChildDisposable(disposables);
                 Node fresh = new Node();
                 root.AddChild(fresh, false, Node.InternalMode.Disabled);
                 current = fresh;
                 FSharpFunc<Node, CompositeDisposable>.InvokeFast(item.Spawn, current, local);
-            }), Utils6.AsObservable(restart)));
+            }), Utils6.asObservable(restart)));
 
             return new SampleEntry(id, item.Name, FuncConvert.FromAction<Unit>(ev => restart.OnNext(ev)), root);
         }

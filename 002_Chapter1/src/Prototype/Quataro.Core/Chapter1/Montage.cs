@@ -7,14 +7,14 @@ using FSharp.Control.Reactive;
 using Godot;
 using Godot.Implements;
 using static Signals;
-using static Utils0;
-using static Utils0.MiniFolks;
-using static Utils2;
-using static Utils3;
+using static Chapter1.Utils0;
+using static Chapter1.Utils0.MiniFolks;
+using static Chapter1.Utils2;
+using static Chapter1.Utils3;
 using static Godot.Utils;
-using UnitModel = MapAndSpritesheetInfo<System.IObservable<Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>;
-using UnitProps = PropsWithDef<SpritesheetLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, SpritesheetStyles<Utils0.Spritesheet, Utils0.Spritesheet>>;
-using UnitScene = MapAndSpritesheetInfoAndParent<System.Reactive.Disposables.CompositeDisposable, MapAndSpritesheetInfo<System.IObservable<Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>, PropsWithDef<SpritesheetLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, SpritesheetStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, Godot.Node2D>;
+using UnitModel = Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>;
+using UnitProps = Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>;
+using UnitScene = Chapter1.PatrolFolk<System.Reactive.Disposables.CompositeDisposable, Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>, Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>, Godot.Node2D>;
 
 namespace Chapter1 {
 
@@ -36,7 +36,7 @@ public static partial class Sample4 {
         UnitProps props,
         float initialProgress
     ) {
-        var local = pt(disposables);
+        var local = CreateChildDisposable(disposables);
         var deltaSource = new Microsoft.FSharp.Control.FSharpEvent<float>();
         var progressOriginal = ObservableModule.scanInit(initialProgress,
             FuncConvert.FromFunc<float, float, float>((x, y) => x + y),
@@ -48,23 +48,23 @@ public static partial class Sample4 {
                                   ObservableModule.map(FSharpFunc<float, Vector2>.FromConverter(distanceToB => patrolTrack.PositionOf(distanceToB)), progress),
                                   progressOriginal);
         var game = new Godot.Node2D();
-        pj(game, local);
+        Godot.Utils.DisposeWith(game, local);
         center.AddChild(game);
-        ls(game, ln(local, model.Position));
+        BindPosition(game, BindTo(local, model.Position));
         var process = Godot.Utils.GD.Implements._process(FuncConvert.FromFunc<Implement_Process, double, Unit>((_arg1, delta) => {
             deltaSource.Trigger((float)delta);
             return null;
         }));
         var sprite = new Godot.Sprite2D();
         sprite.Name = "Sprite";
-        mm(sprite, props.Styles.Outlined);
+        ApplySpritesheet(sprite, props.Styles.Outlined);
         sprite.TextureFilter = CanvasItem.TextureFilterEnum.Nearest;
         sprite.Scale = Vector2.One * 10;
-        lq(sprite, ln(local, model.Frame));
-        lr(sprite, ln(local, ObservableModule.map(FSharpFunc<Direction, bool>.FromConverter(p => p.IsB2A), model.Direction)));
+        BindFrame(sprite, BindTo(local, model.Frame));
+        BindFlipH(sprite, BindTo(local, ObservableModule.map(FSharpFunc<Direction, bool>.FromConverter(p => p.IsB2A), model.Direction)));
 
         return new UnitScene(local, model, props,
-            Godot.Utils.NodeExt.pm<Godot.Node2D, Godot.Node>(game, ListModule.OfArray(new Godot.Node[] { process, sprite })));
+            Godot.Utils.NodeExt.WithChildren<Godot.Node2D, Godot.Node>(game, ListModule.OfArray(new Godot.Node[] { process, sprite })));
     }
 
     internal static Unit OnToggled(
@@ -84,27 +84,27 @@ public static partial class Sample4 {
         bool isVisible
     ) {
         local.Value.Dispose();
-        local.Value = pt(disposables);
+        local.Value = CreateChildDisposable(disposables);
 
         if (isVisible) { } else {
-            kw(slot, local.Value);
+            Utils5.setupSlot(slot, local.Value);
             return null;
         }
 
         var localDisposables = local.Value;
         var panels = new List<Godot.Node>();
         foreach (var unit in new[] { mason, goodspeed }) {
-            var style = Utils1.PatrolTrack.stylebox(Utils1.SceneColors.Walking);
-            lh(style, ln(localDisposables, ObservableModule.map(
-                FSharpFunc<Direction, Godot.Color>.FromConverter(_arg1 => _arg1.IsB2A ? Utils1.SceneColors.Walking : Utils1.SceneColors.Destination),
-                unit.Model.Direction)));
+            var style = Utils1.PatrolTrack.stylebox(Utils1.SceneColors.a);
+            BindBgColor(style, BindTo(localDisposables, ObservableModule.map(
+                FSharpFunc<Direction, Godot.Color>.FromConverter(_arg1 => _arg1.IsB2A ? Utils1.SceneColors.a : Utils1.SceneColors.b),
+                unit.Events.Direction)));
             var label = new Label();
             label.HorizontalAlignment = HorizontalAlignment.Center;
-            lt(label, ln(localDisposables, ObservableModule.map(
+            BindText(label, BindTo(localDisposables, ObservableModule.map(
                 FSharpFunc<Direction, string>.FromConverter(p =>
                     PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s идёт к точке %s"))
                     .Invoke(unit.Props.Name).Invoke(p.IsB2A ? "A" : "B")),
-                unit.Model.Direction)));
+                unit.Events.Direction)));
             var margin = new Utils1.Margin(10, 4).Wrap(label);
             var panel = new PanelContainer();
             panel.AddThemeStyleboxOverride("panel", style);
@@ -113,8 +113,8 @@ public static partial class Sample4 {
         }
 
         var container = new Godot.VBoxContainer();
-        pj(container, localDisposables);
-        var game = Godot.Utils.NodeExt.pm<Godot.VBoxContainer, Godot.Node>(container, ListModule.OfSeq(panels));
+        Godot.Utils.DisposeWith(container, localDisposables);
+        var game = Godot.Utils.NodeExt.WithChildren<Godot.VBoxContainer, Godot.Node>(container, ListModule.OfSeq(panels));
 
         slot.AddChild(game);
 

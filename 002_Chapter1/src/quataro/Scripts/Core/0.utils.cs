@@ -86,6 +86,10 @@ public static class Utils {
         @this.AnchorLeft = point.Position.X;
         @this.AnchorRight = point.End.X;
     }
+    public static void SetExpand(Control @this, Vector2 axes) {
+        if (axes.X != 0) @this.SizeFlagsHorizontal |= Control.SizeFlags.Expand;
+        if (axes.Y != 0) @this.SizeFlagsVertical |= Control.SizeFlags.Expand;
+    }
     public static void DisposeWith(this Resource @this, CompositeDisposable value) {
         value.Add(global::AutoUtils.IDisposable.create(FSharpFunc<Unit, Unit>.FromConverter(_ => {
             @this.Free();
@@ -109,6 +113,18 @@ public static class Utils {
         public static T FullRected<T>(T @this) where T : Control {
             var rect = new Rect2() { Size = Vector2.One };
             @this.AnchorToRect(rect);
+            return @this;
+        }
+        public static T GrowToCenter<T>(T @this) where T : Control {
+            @this.AnchorToPoint(Vector2.One * 0.5f);
+            @this.GrowHorizontal = Control.GrowDirection.Both;
+            @this.GrowVertical = Control.GrowDirection.Both;
+            return @this;
+        }
+    }
+    public static class NodeExt {
+        public static T WithChildren<T, TChild>(T @this, IEnumerable<TChild> children) where T : Node where TChild : Node {
+            foreach (var child in children) @this.AddChild(child);
             return @this;
         }
     }
@@ -227,6 +243,11 @@ public static class Utils {
                 Godot.GD.Print(what);
                 return null;
             }), format);
+        public static void whenReady(Node node, FSharpFunc<Unit, Unit> action) {
+            if (node.IsNodeReady()) action.Invoke(null);
+            else Signals.OnReady(node, Signals.IDisposable.handleSignalOneTime<Node, Unit>(
+                FuncConvert.FromAction<Node, Unit>((_, _) => action.Invoke(null))));
+        }
         public class Implements {
             public static Godot.Implements.Implement_Process _process(FSharpFunc<Godot.Implements.Implement_Process, FSharpFunc<double, Unit>> action) => new ProcessImplementation { action = action };
             public static Godot.Implements.Implement_PhysicsProcess _physicsProcess(FSharpFunc<Godot.Implements.Implement_PhysicsProcess, FSharpFunc<double, Unit>> action) => new PhysicsProcessImplementation { action = action };

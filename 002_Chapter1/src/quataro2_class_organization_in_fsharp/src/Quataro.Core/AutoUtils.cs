@@ -34,6 +34,12 @@ public static partial class AutoUtils
     {
       public FSharpFunc<Unit, Unit> action;
       public FSharpRef<bool> isDisposed;
+      [DebuggerNonUserCode]
+      internal Disposer(FSharpFunc<Unit, Unit> action, FSharpRef<bool> isDisposed)
+      {
+        this.action = action;
+        this.isDisposed = isDisposed;
+      }
       void System.IDisposable.Dispose()
       {
         if (isDisposed.contents)

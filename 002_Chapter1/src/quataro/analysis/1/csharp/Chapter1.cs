@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using ObservableModule = FSharp.Control.Reactive.ObservableModule;
-using FolkUnit = Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>;
+using FolkUnit = Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>;
 
 namespace Chapter1
 {
@@ -25,7 +25,7 @@ namespace Chapter1
     internal static void AddUnit(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, FolkUnit unit, float initialProgress)
     {
       CompositeDisposable _disposables;
-      _disposables = Signals.Scope(disposables);
+      _disposables = Signals.CreateChildDisposable(disposables);
       FSharpEvent<float> deltaSource;
       deltaSource = new FSharpEvent<float>();
       IObservable<float> progress;
@@ -36,7 +36,7 @@ namespace Chapter1
       {
         Sprite2D node_;
         node_ = new Sprite2D();
-        Godot.Utils.OnReady(node_, _disposables);
+        Godot.Utils.DisposeWith(node_, _disposables);
         Sprite2D variable;
         variable = node_;
         FSharpFunc<float, Vector2> ps;
@@ -45,7 +45,7 @@ namespace Chapter1
         Utils0.ApplySpritesheet(node_, unit.Styles.Outlined);
         variable.TextureFilter = CanvasItem.TextureFilterEnum.Nearest;
         variable.Scale = Vector2.One * 10f;
-        Godot.Utils.AddChild<Node>(node_, FSharpList<Node>.Cons(Godot.Utils.GD.Implements._process(new Sample2.ProcessDelta(deltaSource)), FSharpList<Node>.Empty));
+        Godot.Utils.NodeExt.WithChildren<Sprite2D, Node>(node_, FSharpList<Node>.Cons(Godot.Utils.GD.Implements._process(new Sample2.ProcessDelta(deltaSource)), FSharpList<Node>.Empty));
         Sprite2D variable1;
         variable1 = node_;
         FSharpFunc<float, int> ps1;
@@ -125,6 +125,12 @@ namespace Chapter1
       {
         this.deltaSource = deltaSource;
       }
+      
+      public override Unit Invoke(Godot.Implements.Implement_Process _, double delta)
+      {
+        this.deltaSource.Trigger((float)delta);
+        return null;
+      }
     }
     
     /// <exclude/>
@@ -197,7 +203,7 @@ namespace Chapter1
         
         public override string ToString()
         {
-          return PrintfModule.PrintFormatToString<FSharpFunc<Main<value>, string>>(
+          return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Main<value>, string>>(
             new PrintfFormat<FSharpFunc<Main<value>, string>, Unit, string, string, Main<value>>("%+A"))
               .Invoke(this);
         }
@@ -248,6 +254,13 @@ namespace Chapter1
       
       public IObservable<T> source;
       
+      [DebuggerNonUserCode]
+      internal BindToClosure(CompositeDisposable @this, IObservable<T> source)
+      {
+        this.@this = @this;
+        this.source = source;
+      }
+      
       public override Unit Invoke(FSharpFunc<T, Unit> consume)
       {
         IObservable<T> obj = Observable.DistinctUntilChanged<T>(this.source);
@@ -262,6 +275,12 @@ namespace Chapter1
     {
       public CanvasItem @this;
       
+      [DebuggerNonUserCode]
+      internal VisibleSetter(CanvasItem @this)
+      {
+        this.@this = @this;
+      }
+      
       public override Unit Invoke(bool visible)
       {
         this.@this.SetVisible(visible);
@@ -274,6 +293,12 @@ namespace Chapter1
     internal sealed partial class FrameSetter : FSharpFunc<int, Unit>
     {
       public Sprite2D @this;
+      
+      [DebuggerNonUserCode]
+      internal FrameSetter(Sprite2D @this)
+      {
+        this.@this = @this;
+      }
       
       public override Unit Invoke(int frame)
       {
@@ -288,6 +313,12 @@ namespace Chapter1
     {
       public Sprite2D @this;
       
+      [DebuggerNonUserCode]
+      internal FlipHSetter(Sprite2D @this)
+      {
+        this.@this = @this;
+      }
+      
       public override Unit Invoke(bool flipH)
       {
         this.@this.SetFlipH(flipH);
@@ -300,6 +331,12 @@ namespace Chapter1
     internal sealed partial class PositionSetter : FSharpFunc<Vector2, Unit>
     {
       public Godot.Node2D @this;
+      
+      [DebuggerNonUserCode]
+      internal PositionSetter(Godot.Node2D @this)
+      {
+        this.@this = @this;
+      }
       
       public override Unit Invoke(Vector2 position)
       {
@@ -314,6 +351,12 @@ namespace Chapter1
     {
       public Label @this;
       
+      [DebuggerNonUserCode]
+      internal TextSetter(Label @this)
+      {
+        this.@this = @this;
+      }
+      
       public override Unit Invoke(string text)
       {
         this.@this.SetText(text);
@@ -326,6 +369,22 @@ namespace Chapter1
   [CompilationMapping(SourceConstructFlags.Module)]
   public static class Sample1
   {
+    /// <exclude/>
+    internal static void Run(CompositeDisposable disposables, Control center, Utils1.PatrolTrack.Main patrolTrack, Unit _)
+    {
+      FSharpEvent<float> deltaSource = new FSharpEvent<float>();
+      IObservable<float> progress = ObservableModule.scanInit<float, float>(0f, Sample1.AddFloats.Instance, deltaSource.Publish);
+      Sprite2D sprite = new Sprite2D();
+      sprite.Name = "Sprite";
+      Godot.Utils.DisposeWith(sprite, disposables);
+      Utils0.ApplySpritesheet(sprite, Utils0.MiniFolks.Rock.Mason.Styles.Outlined);
+      sprite.TextureFilter = CanvasItem.TextureFilterEnum.Nearest;
+      sprite.Scale = Vector2.One * 10f;
+      Godot.Utils.NodeExt.WithChildren<Sprite2D, Node>(sprite, FSharpList<Node>.Cons(Godot.Utils.GD.Implements._process(new Sample1.ProcessDelta(deltaSource)), FSharpList<Node>.Empty));
+      disposables.Add(ObservableModule.subscribe<float>(new Sample1.UpdateSprite(sprite, patrolTrack), progress));
+      center.AddChild(sprite, false, Node.InternalMode.Disabled);
+    }
+    
     /// <exclude/>
     [Serializable]
     internal sealed class ProcessDelta : OptimizedClosures.FSharpFunc<Godot.Implements.Implement_Process, double, Unit>

@@ -29,6 +29,18 @@ namespace Chapter1
       /// <exclude/>
       internal int bottom;
       
+      public Margin(int all) : this(all, all)
+      {
+      }
+      
+      public Margin(int horizontal, int vertical)
+      {
+        this.top = vertical;
+        this.right = horizontal;
+        this.left = horizontal;
+        this.bottom = vertical;
+      }
+      
       public void Apply(MarginContainer container)
       {
         FSharpList<Tuple<string, int>> list =
@@ -89,6 +101,17 @@ namespace Chapter1
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class PatrolTrack
     {
+      /// Pixels a folk walks in a second of progress.
+      internal const float Speed = 200f;
+      
+      /// <exclude/>
+      public static StyleBoxFlat stylebox(Color color)
+      {
+        StyleBoxFlat style = new StyleBoxFlat();
+        style.BgColor = color;
+        return style;
+      }
+      
       /// <exclude/>
       [Serializable]
       [CompilationMapping(SourceConstructFlags.ObjectType)]
@@ -100,6 +123,23 @@ namespace Chapter1
         
         /// <exclude/>
         internal Marker2D b;
+        
+        /// <exclude/>
+        public Main(Marker2D a, Marker2D b)
+        {
+          this.a = a;
+          this.b = b;
+        }
+        
+        /// <exclude/>
+        public float DistanceToB(float progress)
+        {
+          float distance = this.Distance;
+          float path = progress * PatrolTrack.Speed % (2f * distance);
+          if (path < 0f)
+            path += 2f * distance;
+          return distance - path;
+        }
         
         /// <exclude/>
         public float Distance => this.a.Position.DistanceTo(this.b.Position);
