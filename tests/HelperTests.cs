@@ -151,6 +151,7 @@ public class HelperTests
         var forwarded = Utils6.subject(disposables, source);
         var cached = Utils9.jl(disposables, 1f, source);
         var doubled = Utils9.CacheMap(disposables, FuncConvert.FromFunc<float, float>(x => 2f * x), cached);
+        Assert.Equal(2f, doubled.Previous);
         source.OnNext(5f);
         var late = new List<float>();
         forwarded.Subscribe(late.Add);
