@@ -44,6 +44,11 @@ public class HelperTests
         Godot.Utils.SetExpand(centered, Vector2.Right);
         Assert.True(centered.SizeFlagsHorizontal.HasFlag(Control.SizeFlags.Expand));
         Assert.False(centered.SizeFlagsVertical.HasFlag(Control.SizeFlags.Expand));
+        var resources = new CompositeDisposable();
+        var texture = new Texture2D();
+        Godot.Utils.DisposeWith(texture, resources);
+        resources.Dispose();
+        Assert.False(GodotObject.IsInstanceValid(texture));
         Assert.Equal(9, Godot.Utils.Vertices(new Vector2I(2, 2)).Count());
         Assert.Equal(new[] { Vector2I.Zero, Vector2I.Right }, Godot.Utils.Cells(new Vector2I(2, 1)));
     }

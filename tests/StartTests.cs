@@ -79,7 +79,8 @@ public class StartTests
         var tree = Scene.Start();
         tree.Frames(1);
         tree.Press(Key.Escape);
-        Assert.False(GodotObject.IsInstanceValid(tree));
+        Assert.True(tree.QuitRequested);
+        Assert.True(GodotObject.IsInstanceValid(tree));
     }
 
     [Fact]

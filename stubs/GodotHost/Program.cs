@@ -1,6 +1,6 @@
 // Stand-in for the Godot player: puts the game's main scene (a new SummonFSharp) into a SceneTree of the
 // Godot stand-in and drives it with commands read from standard input, one a line, until the end of
-// input or until the tree is freed:
+// input or until the game quits (then, as the engine ends, the tree is freed):
 //   frames N      N frames of 1/60 s
 //   key NAME      press and release a Godot Key (Key3 or 3, F5, H, Escape)
 //   press TEXT    click the visible button whose text starts with TEXT
@@ -25,9 +25,9 @@ internal static class Program
         // The main scene's root node, named as the scene names it.
         tree.Root.AddChild(new SummonFSharp { Name = nameof(SummonFSharp) });
         string line;
-        while (GodotObject.IsInstanceValid(tree) && (line = Console.ReadLine()) != null)
+        while (!tree.QuitRequested && (line = Console.ReadLine()) != null)
             Run(tree, line.Trim());
-        if (GodotObject.IsInstanceValid(tree)) tree.Free();
+        tree.Free();
         return 0;
     }
 
@@ -40,7 +40,7 @@ internal static class Program
         switch (command)
         {
             case "frames" when int.TryParse(arg, out int n):
-                for (int i = 0; i < n && GodotObject.IsInstanceValid(tree); i++) tree.Step(1.0 / 60);
+                for (int i = 0; i < n && !tree.QuitRequested; i++) tree.Step(1.0 / 60);
                 break;
             case "key":
                 string name = arg.Length == 1 && char.IsDigit(arg[0]) ? "Key" + arg : arg;
@@ -50,7 +50,7 @@ internal static class Program
                     break;
                 }
                 tree.Root.PushInput(new InputEventKey { Keycode = key, Pressed = true });
-                if (GodotObject.IsInstanceValid(tree)) tree.Root.PushInput(new InputEventKey { Keycode = key });
+                if (!tree.QuitRequested) tree.Root.PushInput(new InputEventKey { Keycode = key });
                 break;
             case "press":
             case "toggle":

@@ -9,7 +9,7 @@ namespace Godot
 {
     public enum Error { Ok, Unavailable }
 
-    public class GodotObject
+    public class GodotObject : IDisposable
     {
         public const long NotificationPredelete = 1;
         private bool _freed;
@@ -21,12 +21,18 @@ namespace Godot
         public void Free()
         {
             if (_freed) return;
+            // A Resource is a RefCounted in Godot: it goes with its last reference, never by Free.
+            if (this is Resource) { GD.PushError("Can't free a RefCounted object."); return; }
             Engine.Guard(() => _Notification((int)NotificationPredelete));
             OnFree();
             _freed = true;
         }
 
         private protected virtual void OnFree() { }
+
+        // Lets go of this C# wrapper's reference: the object is no longer valid through it (the engine
+        // releases a RefCounted, such as a Resource, with its last reference).
+        public void Dispose() => _freed = true;
 
         public Error EmitSignal(StringName signal, params object[] args) =>
             RaiseSignal(signal, args) ? Error.Ok : Error.Unavailable;
@@ -245,6 +251,11 @@ namespace Godot
         private readonly List<Node> _deleteQueue = new List<Node>();
 
         public Window Root { get; }
+
+        // Stand-in-only hook: the player's main loop ends after the frame in which the game called Quit.
+        public bool QuitRequested { get; private set; }
+
+        public void Quit(int exitCode = 0) => QuitRequested = true;
 
         public SceneTree()
         {

@@ -92,7 +92,7 @@ public static class Utils {
     }
     public static void DisposeWith(this Resource @this, CompositeDisposable value) {
         value.Add(global::AutoUtils.IDisposable.create(FSharpFunc<Unit, Unit>.FromConverter(_ => {
-            @this.Free();
+            @this.Dispose();
             return null;
         })));
     }

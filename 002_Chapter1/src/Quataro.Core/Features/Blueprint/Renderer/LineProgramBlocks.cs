@@ -31,7 +31,7 @@ public static class EntryPoint {
     internal static void UnhandledKeyInput(Implement_UnhandledKeyInput self, InputEvent ev) {
         var key = (InputEventKey)ev;
         if (key.Keycode == Key.Escape && key.Pressed && !key.Echo) {
-            self.GetTree().Free();
+            self.GetTree().Quit();
         }
     }
 
