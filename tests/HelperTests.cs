@@ -154,7 +154,7 @@ public class HelperTests
         var disposables = new CompositeDisposable();
         var source = new Subject<float>();
         var forwarded = Utils6.subject(disposables, source);
-        var cached = Utils9.jl(disposables, 1f, source);
+        var cached = Utils9.Cache(disposables, 1f, source);
         var doubled = Utils9.CacheMap(disposables, FuncConvert.FromFunc<float, float>(x => 2f * x), cached);
         Assert.Equal(2f, doubled.Previous);
         source.OnNext(5f);

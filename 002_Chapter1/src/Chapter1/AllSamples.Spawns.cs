@@ -98,17 +98,17 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class ak : OptimizedClosures.FSharpFunc<int, SampleItem, SampleItem>
+        internal sealed class Numbering : OptimizedClosures.FSharpFunc<int, SampleItem, SampleItem>
         {
-            internal static readonly ak ir = new ak();
+            internal static readonly Numbering Instance = new Numbering();
 
             public override SampleItem Invoke(int index, SampleItem item) => Numbered(index, item);
         }
 
         [Serializable]
-        internal sealed class o : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample0 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly o ig = new o();
+            internal static readonly SpawnSample0 Instance = new SpawnSample0();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -120,9 +120,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class r : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample1 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly r ih = new r();
+            internal static readonly SpawnSample1 Instance = new SpawnSample1();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -133,9 +133,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class t : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample2 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly t ii = new t();
+            internal static readonly SpawnSample2 Instance = new SpawnSample2();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -146,9 +146,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class v : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample3 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly v ij = new v();
+            internal static readonly SpawnSample3 Instance = new SpawnSample3();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -160,9 +160,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class z : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample4 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly z ik = new z();
+            internal static readonly SpawnSample4 Instance = new SpawnSample4();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -174,9 +174,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class ab : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample5 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly ab il = new ab();
+            internal static readonly SpawnSample5 Instance = new SpawnSample5();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -188,9 +188,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class ad : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample6 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly ad im = new ad();
+            internal static readonly SpawnSample6 Instance = new SpawnSample6();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -202,9 +202,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class af : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample7 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly af io = new af();
+            internal static readonly SpawnSample7 Instance = new SpawnSample7();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -216,9 +216,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class ah : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample8 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly ah ip = new ah();
+            internal static readonly SpawnSample8 Instance = new SpawnSample8();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {
@@ -230,9 +230,9 @@ namespace Chapter1
         }
 
         [Serializable]
-        internal sealed class aj : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
+        internal sealed class SpawnSample9 : OptimizedClosures.FSharpFunc<Node, CompositeDisposable, Unit>
         {
-            internal static readonly aj iq = new aj();
+            internal static readonly SpawnSample9 Instance = new SpawnSample9();
 
             public override Unit Invoke(Node node, CompositeDisposable disposables)
             {

@@ -17,7 +17,7 @@ namespace Chapter1
     {
         public static FSharpList<SampleItem> samples
         {
-            get { return global::Startup.AllSamples.all; }
+            get { return Startup.AllSamples.all; }
         }
 
         public static void initWhenReady(Node main)

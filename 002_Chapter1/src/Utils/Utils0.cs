@@ -37,38 +37,38 @@ public static class Utils0
     }
 
     /// A line of the given number of frames on the next free row of the spritesheets.
-    public static SpritesheetLine mq(int length)
+    public static SpritesheetLine NextLine(int length)
     {
-        FSharpRef<int> counter = global::c.i.Utils0.Counter;
+        FSharpRef<int> counter = Startup.Utils0.Counter;
         var line = new SpritesheetLine(counter.contents, length);
         counter.contents = counter.contents + 1;
         return line;
     }
 
-    public static hm<TName, TNickname, FolkStyles<Spritesheet, Spritesheet>> mn<TName, TNickname>(
+    public static Character<TName, TNickname, FolkStyles<Spritesheet, Spritesheet>> LoadCharacter<TName, TNickname>(
         TName name, TNickname nickname, string normalUid, string outlinedUid)
     {
-        var frames = new Vector2I(Columns, global::c.i.Utils0.Counter.contents);
-        return new hm<TName, TNickname, FolkStyles<Spritesheet, Spritesheet>>(name, nickname,
+        var frames = new Vector2I(Columns, Startup.Utils0.Counter.contents);
+        return new Character<TName, TNickname, FolkStyles<Spritesheet, Spritesheet>>(name, nickname,
             new FolkStyles<Spritesheet, Spritesheet>(
                 new Spritesheet(ResourceLoader.Load<Texture2D>(normalUid), frames),
                 new Spritesheet(ResourceLoader.Load<Texture2D>(outlinedUid), frames)));
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static FolkLines<SpritesheetLine, SpritesheetLine, SpritesheetLine> sg => global::c.i.Utils0.DefaultLines;
+    public static FolkLines<SpritesheetLine, SpritesheetLine, SpritesheetLine> DefaultLines => Startup.Utils0.DefaultLines;
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static SpritesheetLine si => global::c.i.Utils0.Line4;
+    public static SpritesheetLine Line4 => Startup.Utils0.Line4;
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static SpritesheetLine sj => global::c.i.Utils0.Line6;
+    public static SpritesheetLine Line6 => Startup.Utils0.Line6;
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static hm<string, string, FolkStyles<Spritesheet, Spritesheet>> sk => global::c.i.Utils0.Goodspeed;
+    public static Character<string, string, FolkStyles<Spritesheet, Spritesheet>> Goodspeed => Startup.Utils0.Goodspeed;
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    public static hm<string, string, FolkStyles<Spritesheet, Spritesheet>> sl => global::c.i.Utils0.Mason;
+    public static Character<string, string, FolkStyles<Spritesheet, Spritesheet>> Mason => Startup.Utils0.Mason;
 
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class MiniFolks
@@ -78,11 +78,11 @@ public static class Utils0
         {
             [CompilationMapping(SourceConstructFlags.Value)]
             public static Folk<FolkLines<SpritesheetLine, SpritesheetLine, SpritesheetLine>, string, string, FolkStyles<Spritesheet, Spritesheet>> Goodspeed =>
-                global::c.i.Utils0.CharacterPair.Rock.Goodspeed;
+                Startup.Utils0.CharacterPair.Rock.Goodspeed;
 
             [CompilationMapping(SourceConstructFlags.Value)]
             public static Folk<FolkLines<SpritesheetLine, SpritesheetLine, SpritesheetLine>, string, string, FolkStyles<Spritesheet, Spritesheet>> Mason =>
-                global::c.i.Utils0.CharacterPair.Rock.Mason;
+                Startup.Utils0.CharacterPair.Rock.Mason;
         }
     }
 }

@@ -109,7 +109,7 @@ public class FolkStyles<TNormal, TOutlined>
   public TOutlined Outlined { get; } = outlined;
 }
 
-public class hm<TName, TNickname, TStyles>
+public class Character<TName, TNickname, TStyles>
   (TName name, TNickname nickname, TStyles styles)
 {
   public TName Name { get; } = name;
@@ -117,14 +117,14 @@ public class hm<TName, TNickname, TStyles>
   public TStyles Styles { get; } = styles;
 }
 
-public class hn<TGoodspeed, TMason>
+public class FolkPair<TGoodspeed, TMason>
   (TGoodspeed goodspeed, TMason mason)
 {
   public TGoodspeed Goodspeed { get; } = goodspeed;
   public TMason Mason { get; } = mason;
 }
 
-public class hj<TRock>(TRock rock)
+public class MiniFolkSet<TRock>(TRock rock)
 {
   public TRock Rock { get; } = rock;
 }

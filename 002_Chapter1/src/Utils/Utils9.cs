@@ -13,7 +13,7 @@ namespace Chapter1
             return cached;
         }
 
-        public static Utils9.Observable.CachePrevious<T> jl<T>(global::System.Reactive.Disposables.CompositeDisposable disposables, T initial, global::System.IObservable<T> source)
+        public static Utils9.Observable.CachePrevious<T> Cache<T>(global::System.Reactive.Disposables.CompositeDisposable disposables, T initial, global::System.IObservable<T> source)
         {
             Utils9.Observable.CachePrevious<T> cached = new Utils9.Observable.CachePrevious<T>(initial, source);
             disposables.Add((global::System.IDisposable) cached);
