@@ -439,16 +439,12 @@ namespace Chapter1
       
       public override Unit Invoke(float progress)
       {
-        Sprite2D sprite = this.sprite;
         Utils0.SpritesheetLine walk =
           Utils0.MiniFolks.Rock.Mason.Lines.Walk;
         float frameProgress = 10f * progress;
-        sprite.Frame = walk.Circled((int)frameProgress);
-        float distanceToB;
-        distanceToB = this.track.DistanceToB(progress);
-        Godot.Node2D sprite1 = this.sprite;
-        Utils1.PatrolTrack.Main track = this.track;
-        sprite1.Position = track.PositionOf(distanceToB);
+        this.sprite.Frame = walk.Circled((int)frameProgress);
+        float distanceToB = this.track.DistanceToB(progress);
+        this.sprite.Position = this.track.PositionOf(distanceToB);
         this.sprite.FlipH = distanceToB < 0f;
         return null;
       }

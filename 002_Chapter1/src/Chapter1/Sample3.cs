@@ -54,7 +54,7 @@ public static class Sample3
         IObservable<float> progress = ObservableModule.scanInit(
             initialProgress,
             FuncConvert.FromFunc<float, float, float>((x, y) => x + y),
-            (IObservable<float>)deltaSource.Publish
+            deltaSource.Publish
         );
         IObservable<float> distanceToB = ObservableModule.map(
             FSharpFunc<float, float>.FromConverter(k => patrolTrack.DistanceToB(k)),

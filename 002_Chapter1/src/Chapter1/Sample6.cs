@@ -224,7 +224,7 @@ public static class Sample6
           patrolSubs,
           eventSignals
             .Direction
-            .Select(direction => direction.Tag == 1)));
+            .Select(direction => direction.IsB2A)));
 
       return new
         PatrolFolk<

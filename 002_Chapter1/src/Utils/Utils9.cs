@@ -8,15 +8,15 @@ namespace Chapter1
         [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] {1, 1, 1})]
         public static Utils9.Observable.CachePrevious<TOutput> CacheMap<TInput, TOutput>(global::System.Reactive.Disposables.CompositeDisposable @this, global::Microsoft.FSharp.Core.FSharpFunc<TInput, TOutput> mapping, Utils9.Observable.CachePrevious<TInput> input)
         {
-            Utils9.Observable.CachePrevious<TOutput> cached = new Utils9.Observable.CachePrevious<TOutput>(mapping.Invoke(input.output.Value), global::FSharp.Control.Reactive.ObservableModule.map<TInput, TOutput>(mapping, (global::System.IObservable<TInput>) input));
-            @this.Add((global::System.IDisposable) cached);
+            Utils9.Observable.CachePrevious<TOutput> cached = new Utils9.Observable.CachePrevious<TOutput>(mapping.Invoke(input.output.Value), global::FSharp.Control.Reactive.ObservableModule.map<TInput, TOutput>(mapping, input));
+            @this.Add(cached);
             return cached;
         }
 
         public static Utils9.Observable.CachePrevious<T> Cache<T>(global::System.Reactive.Disposables.CompositeDisposable disposables, T initial, global::System.IObservable<T> source)
         {
             Utils9.Observable.CachePrevious<T> cached = new Utils9.Observable.CachePrevious<T>(initial, source);
-            disposables.Add((global::System.IDisposable) cached);
+            disposables.Add(cached);
             return cached;
         }
 
@@ -46,7 +46,7 @@ namespace Chapter1
 
                 global::System.IDisposable global::System.IObservable<T>.Subscribe(global::System.IObserver<T> observer)
                 {
-                    return (global::System.IDisposable) this.output.Subscribe(observer);
+                    return this.output.Subscribe(observer);
                 }
             }
 
@@ -59,7 +59,7 @@ namespace Chapter1
                 public override global::Microsoft.FSharp.Core.Unit Invoke(T ev)
                 {
                     this.objectArg.OnNext(ev);
-                    return (global::Microsoft.FSharp.Core.Unit) null;
+                    return null;
                 }
 
                 [global::System.Diagnostics.DebuggerNonUserCode]

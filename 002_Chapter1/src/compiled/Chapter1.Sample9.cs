@@ -14,35 +14,24 @@ namespace Chapter1
             float startFrame = 10f * initialProgress;
             global::System.Reactive.Disposables.CompositeDisposable unitDisposables = Signals.CreateChildDisposable(disposables);
             global::Microsoft.FSharp.Control.FSharpEvent<float> deltaSource = new global::Microsoft.FSharp.Control.FSharpEvent<float>();
-            PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>> model;
-            Utils9.Observable.CachePrevious<float> progress = Utils9.Cache<float>(unitDisposables, initialProgress, global::FSharp.Control.Reactive.ObservableModule.scanInit<float, float>(initialProgress, Sample9.AddFloats.Instance, (global::System.IObservable<float>) deltaSource.Publish));
-            Utils9.Observable.CachePrevious<float> distanceToB = Utils9.CacheMap<float, float>(unitDisposables, (global::Microsoft.FSharp.Core.FSharpFunc<float, float>) new Sample9.DistanceToBOfProgress(patrolTrack), progress);
-            Utils9.Observable.CachePrevious<Utils3.Direction> direction = Utils9.Cache<Utils3.Direction>(unitDisposables, Sample9.DirectionOfDistance.Instance.Invoke(distanceToB.Previous), global::System.Reactive.Linq.Observable.DistinctUntilChanged<Utils3.Direction>(global::FSharp.Control.Reactive.ObservableModule.map<float, Utils3.Direction>(Sample9.DirectionOfDistance.Instance, (global::System.IObservable<float>) distanceToB)));
-            Utils9.Observable.CachePrevious<float> distance = distanceToB;
-            global::System.IObservable<int> frames = global::System.Reactive.Linq.Observable.DistinctUntilChanged<int>(global::FSharp.Control.Reactive.ObservableModule.map<float, int>((global::Microsoft.FSharp.Core.FSharpFunc<float, int>) new Sample9.FrameOfProgress(props), (global::System.IObservable<float>) progress));
-            model = new PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<Godot.Vector2>, Utils9.Observable.CachePrevious<float>>(direction, distance, Utils9.Cache<int>(unitDisposables, props.Lines.Walk.Circled((int) startFrame), frames), Utils9.CacheMap<float, Godot.Vector2>(unitDisposables, (global::Microsoft.FSharp.Core.FSharpFunc<float, Godot.Vector2>) new Sample9.PositionOfDistance(patrolTrack), distanceToB), progress);
-            global::System.Reactive.Disposables.CompositeDisposable resultDisposables = unitDisposables;
-            PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>> resultModel = model;
-            Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>> resultProps = props;
+            Utils9.Observable.CachePrevious<float> progress = Utils9.Cache<float>(unitDisposables, initialProgress, global::FSharp.Control.Reactive.ObservableModule.scanInit<float, float>(initialProgress, Sample9.AddFloats.Instance, deltaSource.Publish));
+            Utils9.Observable.CachePrevious<float> distanceToB = Utils9.CacheMap<float, float>(unitDisposables, new Sample9.DistanceToBOfProgress(patrolTrack), progress);
+            Utils9.Observable.CachePrevious<Utils3.Direction> direction = Utils9.Cache<Utils3.Direction>(unitDisposables, Sample9.DirectionOfDistance.Instance.Invoke(distanceToB.Previous), global::System.Reactive.Linq.Observable.DistinctUntilChanged<Utils3.Direction>(global::FSharp.Control.Reactive.ObservableModule.map<float, Utils3.Direction>(Sample9.DirectionOfDistance.Instance, distanceToB)));
+            global::System.IObservable<int> frames = global::System.Reactive.Linq.Observable.DistinctUntilChanged<int>(global::FSharp.Control.Reactive.ObservableModule.map<float, int>(new Sample9.FrameOfProgress(props), progress));
+            PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>> model = new PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<Godot.Vector2>, Utils9.Observable.CachePrevious<float>>(direction, distanceToB, Utils9.Cache<int>(unitDisposables, props.Lines.Walk.Circled((int) startFrame), frames), Utils9.CacheMap<float, Godot.Vector2>(unitDisposables, new Sample9.PositionOfDistance(patrolTrack), distanceToB), progress);
             global::Godot.Node2D root = new global::Godot.Node2D();
-            global::Godot.Utils.DisposeWith((global::Godot.Node) root, unitDisposables);
-            global::Godot.Node rootNode = (global::Godot.Node) root;
-            center.AddChild(rootNode, false, global::Godot.Node.InternalMode.Disabled);
-            Utils2.BindPosition((global::Godot.Node2D) root, Utils2.BindTo<Godot.Vector2>(unitDisposables, model.Position));
-            global::Godot.Node2D view = root;
+            global::Godot.Utils.DisposeWith(root, unitDisposables);
+            center.AddChild(root, false, global::Godot.Node.InternalMode.Disabled);
+            Utils2.BindPosition(root, Utils2.BindTo<Godot.Vector2>(unitDisposables, model.Position));
             global::Godot.Implements.Implement_Process processor = global::Godot.Utils.GD.Implements._process(new Sample9.ProcessDelta(deltaSource));
             global::Godot.Sprite2D sprite = new global::Godot.Sprite2D();
-            ((global::Godot.Node) sprite).Name = (global::Godot.StringName) "Sprite";
+            sprite.Name = "Sprite";
             Utils0.ApplySpritesheet(sprite, props.Styles.Outlined);
-            ((global::Godot.CanvasItem) sprite).TextureFilter = global::Godot.CanvasItem.TextureFilterEnum.Nearest;
-            ((global::Godot.Node2D) sprite).Scale = global::Godot.Vector2.One * 10f;
+            sprite.TextureFilter = global::Godot.CanvasItem.TextureFilterEnum.Nearest;
+            sprite.Scale = global::Godot.Vector2.One * 10f;
             Utils2.BindFrame(sprite, Utils2.BindTo<int>(unitDisposables, model.Frame));
-            global::Godot.Sprite2D spriteView = sprite;
-            Utils9.Observable.CachePrevious<Utils3.Direction> directionSource = model.Direction;
-            global::Microsoft.FSharp.Core.FSharpFunc<Utils3.Direction, bool> isReversed = Sample9.IsReversed.Instance;
-            global::System.IObservable<Utils3.Direction> directions = (global::System.IObservable<Utils3.Direction>) directionSource;
-            Utils2.BindFlipH(spriteView, Utils2.BindTo<bool>(unitDisposables, global::FSharp.Control.Reactive.ObservableModule.map<Utils3.Direction, bool>(isReversed, directions)));
-            return new PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>(resultDisposables, resultModel, resultProps, global::Godot.Utils.NodeExt.WithChildren<Godot.Node2D, Godot.Node>(view, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons((Godot.Node) processor, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons((Godot.Node) sprite, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Empty))));
+            Utils2.BindFlipH(sprite, Utils2.BindTo<bool>(unitDisposables, global::FSharp.Control.Reactive.ObservableModule.map<Utils3.Direction, bool>(Sample9.IsReversed.Instance, model.Direction)));
+            return new PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>(unitDisposables, model, props, global::Godot.Utils.NodeExt.WithChildren<Godot.Node2D, Godot.Node>(root, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons(processor, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Cons(sprite, Microsoft.FSharp.Collections.FSharpList<Godot.Node>.Empty))));
         }
 
         internal static global::Microsoft.FSharp.Collections.FSharpList<global::Godot.Node> summarize(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed, global::Microsoft.FSharp.Core.Unit unitVar0)
@@ -52,10 +41,7 @@ namespace Chapter1
 
         internal static PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> toSummaryUnit(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> unit)
         {
-            PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>> model;
-            global::System.IObservable<float> progress = unit.Events.Progress;
-            global::System.IObservable<float> distance = unit.Events.Distance;
-            model = new PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>(unit.Events.Direction, distance, unit.Events.Frame, unit.Events.Position, progress);
+            PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>> model = new PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>(unit.Events.Direction, unit.Events.Distance, unit.Events.Frame, unit.Events.Position, unit.Events.Progress);
             return new PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<global::System.IObservable<Utils3.Direction>, global::System.IObservable<float>, global::System.IObservable<int>, global::System.IObservable<global::Godot.Vector2>, global::System.IObservable<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D>(unit.Subscriptions, model, unit.Props, unit.Node);
         }
 
@@ -66,7 +52,7 @@ namespace Chapter1
             [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] {1, 1, 1, 1})]
             public static global::Microsoft.FSharp.Collections.FSharpList<global::Godot.Node> create(global::System.Reactive.Disposables.CompositeDisposable disposables, Utils1.PatrolTrack.Main patrolTrack, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> mason, PatrolFolk<global::System.Reactive.Disposables.CompositeDisposable, PatrolSignals<Utils9.Observable.CachePrevious<Utils3.Direction>, Utils9.Observable.CachePrevious<float>, Utils9.Observable.CachePrevious<int>, Utils9.Observable.CachePrevious<global::Godot.Vector2>, Utils9.Observable.CachePrevious<float>>, Folk<FolkLines<Utils0.SpritesheetLine, Utils0.SpritesheetLine, Utils0.SpritesheetLine>, string, string, FolkStyles<Utils0.Spritesheet, Utils0.Spritesheet>>, global::Godot.Node2D> goodspeed)
             {
-                return Sample9.summarize(disposables, patrolTrack, mason, goodspeed, (global::Microsoft.FSharp.Core.Unit) null);
+                return Sample9.summarize(disposables, patrolTrack, mason, goodspeed, null);
             }
         }
 
@@ -108,7 +94,7 @@ namespace Chapter1
         {
             public override Utils3.Direction Invoke(float distance)
             {
-                if ((double) distance > 0.0)
+                if (distance > 0f)
                     return Utils3.Direction.A2B;
                 return Utils3.Direction.B2A;
             }
@@ -165,7 +151,7 @@ namespace Chapter1
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::Godot.Implements.Implement_Process _arg1, double delta)
             {
                 this.deltaSource.Trigger((float) delta);
-                return (global::Microsoft.FSharp.Core.Unit) null;
+                return null;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCode]
@@ -180,7 +166,7 @@ namespace Chapter1
         {
             public override bool Invoke(Utils3.Direction p)
             {
-                return p.Tag == 1;
+                return p.IsB2A;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCode]
