@@ -136,7 +136,7 @@ public class HelperTests
         Utils2.BindTo<int>(disposables, frames).ConsumeSetter.Invoke(FuncConvert.FromAction<int>(set.Add));
         Utils2.BindFrame(sprite, Utils2.BindTo<int>(disposables, frames));
         var bar = new ProgressBar();
-        Utils5.toBinding(bar, Utils2.BindTo<double>(disposables, System.Reactive.Linq.Observable.Return(42.0)));
+        Utils5.BindValue(bar, Utils2.BindTo<double>(disposables, System.Reactive.Linq.Observable.Return(42.0)));
         frames.OnNext(4);
         frames.OnNext(4);
         frames.OnNext(7);

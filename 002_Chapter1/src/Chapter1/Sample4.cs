@@ -38,15 +38,15 @@ public static partial class Sample4 {
     ) {
         var local = CreateChildDisposable(disposables);
         var deltaSource = new Microsoft.FSharp.Control.FSharpEvent<float>();
-        var progressOriginal = ObservableModule.scanInit(initialProgress,
+        var progress = ObservableModule.scanInit(initialProgress,
             FuncConvert.FromFunc<float, float, float>((x, y) => x + y),
             deltaSource.Publish);
-        var progress = ObservableModule.map(FSharpFunc<float, float>.FromConverter(p => patrolTrack.DistanceToB(p)), progressOriginal);
-        var model = new UnitModel(ObservableModule.map(FSharpFunc<float, Direction>.FromConverter(distance => distance > 0 ? Direction.A2B : Direction.B2A), progress),
-                                  progress,
-                                  ObservableModule.map(FSharpFunc<float, int>.FromConverter(p => props.Lines.Walk.Circled((int)(10 * p))), progressOriginal),
-                                  ObservableModule.map(FSharpFunc<float, Vector2>.FromConverter(distanceToB => patrolTrack.PositionOf(distanceToB)), progress),
-                                  progressOriginal);
+        var distanceToB = ObservableModule.map(FSharpFunc<float, float>.FromConverter(p => patrolTrack.DistanceToB(p)), progress);
+        var model = new UnitModel(ObservableModule.map(FSharpFunc<float, Direction>.FromConverter(distance => distance > 0 ? Direction.A2B : Direction.B2A), distanceToB),
+                                  distanceToB,
+                                  ObservableModule.map(FSharpFunc<float, int>.FromConverter(p => props.Lines.Walk.Circled((int)(10 * p))), progress),
+                                  ObservableModule.map(FSharpFunc<float, Vector2>.FromConverter(distance => patrolTrack.PositionOf(distance)), distanceToB),
+                                  progress);
         var game = new Godot.Node2D();
         Godot.Utils.DisposeWith(game, local);
         center.AddChild(game);

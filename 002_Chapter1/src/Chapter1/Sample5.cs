@@ -166,7 +166,7 @@ namespace Chapter1
         foreach (var unit in new[] { mason, goodspeed })
         {
           var bar = new Godot.ProgressBar { MaxValue = patrolTrack.Distance };
-          toBinding(bar, Utils2.BindTo<double>(local.contents, ObservableModule.map(
+          BindValue(bar, Utils2.BindTo<double>(local.contents, ObservableModule.map(
             FSharpFunc<float, double>.FromConverter(distance => Math.Abs(distance)), unit.Events.Distance)));
           panels.AddChild(bar);
         }
@@ -184,7 +184,7 @@ namespace Chapter1
       1,
       1
     })]
-    public static void toBinding(Godot.Range _this, Utils2.Binding.Main<double> binding)
+    public static void BindValue(Godot.Range _this, Utils2.Binding.Main<double> binding)
     {
       binding.ConsumeSetter.Invoke(FSharpFunc<double, Unit>.FromConverter(v => { _this.SetValue(v); return null; }));
     }

@@ -8,15 +8,15 @@ using Microsoft.FSharp.Core;
 using static Chapter1.Utils0;
 using static Chapter1.Utils0.MiniFolks;
 using static Chapter1.Utils3;
-using MiniFolk = Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>;
-using MiniFolkProps_2Anim = Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>;
-using MiniFolkGetter = Chapter1.PatrolFolk<System.Reactive.Disposables.CompositeDisposable, Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>, Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>, Godot.Node2D>;
+using UnitModel = Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>;
+using UnitProps = Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>;
+using UnitScene = Chapter1.PatrolFolk<System.Reactive.Disposables.CompositeDisposable, Chapter1.PatrolSignals<System.IObservable<Chapter1.Utils3.Direction>, System.IObservable<float>, System.IObservable<int>, System.IObservable<Godot.Vector2>, System.IObservable<float>>, Chapter1.Folk<Chapter1.FolkLines<Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine, Chapter1.Utils0.SpritesheetLine>, string, string, Chapter1.FolkStyles<Chapter1.Utils0.Spritesheet, Chapter1.Utils0.Spritesheet>>, Godot.Node2D>;
 
 namespace Chapter1
 {
     public static class Sample8
     {
-        internal static Tuple<MiniFolkGetter, MiniFolkGetter> create(
+        internal static Tuple<UnitScene, UnitScene> create(
             CompositeDisposable disposables,
             Control center,
             Utils1.PatrolTrack.Main patrolTrack)
@@ -27,11 +27,11 @@ namespace Chapter1
             return Tuple.Create(a, b);
         }
 
-        internal static MiniFolkGetter create_MiniFolk(
+        internal static UnitScene create_MiniFolk(
             CompositeDisposable disposables,
             Control center,
             Utils1.PatrolTrack.Main patrolTrack,
-            MiniFolkProps_2Anim props,
+            UnitProps props,
             float initialProgress)
         {
             disposables = Signals.CreateChildDisposable(disposables);
@@ -39,13 +39,13 @@ namespace Chapter1
 
             var progress = Utils6.subject(
                 disposables,
-                ((IObservable<float>)deltaSource.Publish).Scan(initialProgress, (x, y) => x + y));
+                deltaSource.Publish.Scan(initialProgress, (x, y) => x + y));
 
             var distanceToB = Utils6.subject(
                 disposables,
                 progress.Select(p => patrolTrack.DistanceToB(p)));
 
-            var main = new MiniFolk(
+            var main = new UnitModel(
                 Utils6.subject(
                     disposables,
                     distanceToB
@@ -84,7 +84,7 @@ namespace Chapter1
                 sprite,
                 Utils2.BindTo(disposables, main.Direction.Select(direction => direction.IsB2A)));
 
-            return new MiniFolkGetter(
+            return new UnitScene(
                 disposables,
                 main,
                 props,
